@@ -1,0 +1,37 @@
+// A plain stand-in for Unity's Input System (mouse and EnhancedTouch), written for this project;
+// it is not Unity.
+using System.Collections.Generic;
+using UnityEngine.InputSystem.Controls;
+
+namespace UnityEngine.InputSystem.Controls
+{
+    public class ButtonControl
+    {
+        public bool wasPressedThisFrame { get; internal set; }
+    }
+}
+
+namespace UnityEngine.InputSystem
+{
+    public class Mouse
+    {
+        public static Mouse current { get; } = new Mouse();
+        public ButtonControl leftButton { get; } = new ButtonControl();
+        public ButtonControl rightButton { get; } = new ButtonControl();
+        public ButtonControl middleButton { get; } = new ButtonControl();
+    }
+}
+
+namespace UnityEngine.InputSystem.EnhancedTouch
+{
+    public class Finger
+    {
+    }
+
+    public class Touch
+    {
+        internal static readonly List<Finger> _fingers = new List<Finger>();
+
+        public static IReadOnlyList<Finger> activeFingers => _fingers;
+    }
+}
