@@ -21,9 +21,9 @@ namespace Fennelia.UI.Menu
 
         private bool TryGet<T>(out T window) where T : IWindow
         {
-            // Matches when the window's type is T or a base of T; SingleOrDefault throws if more
+            // Matches when the window's type is T or derives from T; SingleOrDefault throws if more
             // than one registered window matches.
-            window = (T)_windows.SingleOrDefault(candidate => candidate.GetType().IsAssignableFrom(typeof(T)));
+            window = (T)_windows.SingleOrDefault(candidate => typeof(T).IsAssignableFrom(candidate.GetType()));
             return window != null;
         }
 
@@ -64,8 +64,8 @@ namespace Fennelia.UI.Menu
                 _currentPopupWindow = window;
                 if (_autoFocusWhenOpeningPopup)
                 {
-                    // Subscribed on each open, so a popup reopened before closing gets a second
-                    // handler; HandleWindowClosed removes only one.
+                    // Removed first, so a popup reopened before closing keeps a single handler.
+                    window.OnClosed -= HandleWindowClosed;
                     window.OnClosed += HandleWindowClosed;
                     Focus();
                 }
