@@ -24,6 +24,8 @@ namespace Fennelia.UI.Menu
             // The template stays in the hierarchy as the clone source, so it is hidden rather than
             // destroyed; clones are re-activated in CreateEntry.
             HideIfNotPrefab(menuItemPrefab.gameObject);
+            // CheckTouch reads Touch.activeFingers, which needs EnhancedTouch support enabled.
+            EnhancedTouchSupport.Enable();
         }
 
         public MenuBarEntry CreateEntry(string displayName)

@@ -7,6 +7,8 @@ namespace UnityEngine.InputSystem.Controls
 {
     public class ButtonControl
     {
+        internal bool _pressed;
+
         public bool wasPressedThisFrame { get; internal set; }
     }
 }
@@ -32,6 +34,13 @@ namespace UnityEngine.InputSystem.EnhancedTouch
     {
         internal static readonly List<Finger> _fingers = new List<Finger>();
 
-        public static IReadOnlyList<Finger> activeFingers => _fingers;
+        public static IReadOnlyList<Finger> activeFingers => EnhancedTouchSupport.enabled ? _fingers : throw new System.InvalidOperationException("EnhancedTouch API is not enabled; call EnhancedTouchSupport.Enable()");
+    }
+
+    public static class EnhancedTouchSupport
+    {
+        public static bool enabled { get; private set; }
+
+        public static void Enable() => enabled = true;
     }
 }

@@ -1,5 +1,7 @@
 // A plain stand-in for Unity's uGUI, UnityEvents, EventSystem and TextMeshPro, written for this
 // project; it is not Unity.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -48,11 +50,28 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; private set; }
         public GameObject currentSelectedGameObject { get; private set; }
 
+        private void OnEnable()
+        {
+            current = this;
+        }
+
         public bool IsPointerOverGameObject() => _pointerOver;
 
         public void SetSelectedGameObject(GameObject selected)
         {
+            if (selected == currentSelectedGameObject)
+            {
+                return;
+            }
+            foreach (var handler in currentSelectedGameObject?._components.OfType<IDeselectHandler>().ToList() ?? new List<IDeselectHandler>())
+            {
+                handler.OnDeselect(null);
+            }
             currentSelectedGameObject = selected;
+            foreach (var handler in selected?._components.OfType<ISelectHandler>().ToList() ?? new List<ISelectHandler>())
+            {
+                handler.OnSelect(null);
+            }
         }
     }
 }
@@ -93,6 +112,8 @@ namespace TMPro
     public class TMP_Text : Component
     {
         [field: SerializeField] public string text { get; set; }
-        public float preferredWidth => 0f;
+
+        // A fixed advance of 10 units per character.
+        public float preferredWidth => (text?.Length ?? 0) * 10f;
     }
 }
