@@ -73,7 +73,7 @@ namespace Fennelia.UI.Menu
         {
             // Any button pressed over no UI element counts as a click elsewhere and closes all
             // drop-downs; presses on UI are left to the event system.
-            if ((Mouse.current.leftButton.wasPressedThisFrame || Mouse.current.rightButton.wasPressedThisFrame || Mouse.current.middleButton.wasPressedThisFrame) && !EventSystem.current.IsPointerOverGameObject())
+            if (Mouse.current != null && (Mouse.current.leftButton.wasPressedThisFrame || Mouse.current.rightButton.wasPressedThisFrame || Mouse.current.middleButton.wasPressedThisFrame) && !EventSystem.current.IsPointerOverGameObject())
             {
                 Deselect();
             }

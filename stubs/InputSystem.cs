@@ -17,7 +17,7 @@ namespace UnityEngine.InputSystem
 {
     public class Mouse
     {
-        public static Mouse current { get; } = new Mouse();
+        public static Mouse current { get; internal set; } = new Mouse();
         public ButtonControl leftButton { get; } = new ButtonControl();
         public ButtonControl rightButton { get; } = new ButtonControl();
         public ButtonControl middleButton { get; } = new ButtonControl();

@@ -188,6 +188,13 @@ namespace UnityEngine
         internal static readonly List<(MonoBehaviour owner, string method, double due)> _invokes = new List<(MonoBehaviour, string, double)>();
         private static readonly List<(MonoBehaviour owner, IEnumerator routine)> _endOfFrame = new List<(MonoBehaviour, IEnumerator)>();
         private static readonly List<MonoBehaviour> _live = new List<MonoBehaviour>();
+        private static readonly Mouse _mouse = Mouse.current;
+
+        /// <summary>Attaches the mouse, or detaches it as on a touch-only device.</summary>
+        public static void AttachMouse(bool attached)
+        {
+            Mouse.current = attached ? _mouse : null;
+        }
 
         /// <summary>Sets a [SerializeField] field by name, as the editor's inspector does.</summary>
         public static void Set(Component target, string field, object value)
@@ -198,7 +205,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of the given length in seconds.</summary>
         public static void Frame(float seconds)
         {
-            var left = Mouse.current.leftButton;
+            var left = _mouse.leftButton;
             left.wasPressedThisFrame = left._pressed;
             left._pressed = false;
             foreach (var behaviour in _live.ToList().Where(behaviour => behaviour._enabled))
@@ -222,7 +229,7 @@ namespace UnityEngine
         /// <summary>The mouse's left button pressed over target, or over nothing when it is null.</summary>
         public static void Click(GameObject target)
         {
-            Mouse.current.leftButton._pressed = true;
+            _mouse.leftButton._pressed = true;
             EventSystem.current._pointerOver = target != null;
             EventSystem.current.SetSelectedGameObject(target);
             target?._components.OfType<Button>().FirstOrDefault()?.onClick.Invoke();

@@ -120,6 +120,12 @@ namespace Fennelia.UI.Menu.Tests
             StandIn.Cancel();
             StandIn.Frame(0.02f);
             Assert.False(IsOpen(file));
+
+            StandIn.AttachMouse(false);
+            Select(file);
+            StandIn.Tap(0.02f);
+            StandIn.AttachMouse(true);
+            Assert.False(IsOpen(file));
         }
     }
 }
