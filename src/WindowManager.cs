@@ -123,7 +123,7 @@ namespace Fennelia.UI.Menu
         private void CloseAllWindowsOfTypeExcept(WindowType type, IWindow dontClose)
         {
             // Windows of another type, and the excepted one, are left alone.
-            foreach (var window in _windows.Where(menu => menu != dontClose && menu.Type == type))
+            foreach (var window in _windows.Where(candidate => candidate != dontClose && candidate.Type == type))
             {
                 window.Close();
             }
