@@ -70,7 +70,7 @@ namespace Fennelia.UI.Menu
         /// A non-null toggleCallback shows a check mark whose state is read again each time the
         /// drop-down opens.
         /// </summary>
-        public void AddButton(string displayName, string shortCutName, Action callback, System.Func<bool> toggleCallback = null)
+        public void AddButton(string displayName, string shortCutName, Action callback, Func<bool> toggleCallback = null)
         {
             var item = Instantiate(subEntryPrefab, container);
             item.gameObject.SetActive(true);
